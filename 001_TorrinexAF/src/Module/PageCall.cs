@@ -1,0 +1,43 @@
+using System.Text;
+using System.IO;
+using System.Net;
+
+namespace Torrinex.AF.Module
+{
+    public class PageCall
+    {
+        public static string LoadPage(string srcPath)
+        {
+            return LoadPage(srcPath, "UTF-8");
+        }
+
+        public static string LoadPage(string srcPath, string enc)
+        {
+            string resultData;
+
+            if (string.IsNullOrEmpty(srcPath))
+            {
+                resultData = "";
+            }
+            else
+            {
+                try
+                {
+                    WebRequest Wrq = WebRequest.Create(srcPath);
+                    WebResponse Wrp = Wrq.GetResponse();
+
+                    Wrq.Timeout = 1000;
+                    StreamReader sr = new StreamReader(Wrp.GetResponseStream(), Encoding.GetEncoding(enc));
+                    resultData = sr.ReadToEnd().ToString();
+                    sr.Close();
+                }
+                catch
+                {
+                    return "";
+                }
+            }
+
+            return resultData;
+        }
+    }
+}

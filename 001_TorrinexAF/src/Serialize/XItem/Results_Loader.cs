@@ -1,0 +1,6 @@
+namespace Torrinex.AF.Serialize.XItem
+{
+    public class Results_Loader : GLoader<Result>
+    {
+    }
+}

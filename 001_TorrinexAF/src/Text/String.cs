@@ -1,0 +1,11 @@
+using System;
+
+namespace Torrinex.AF.Text
+{
+    public class String
+    {
+        public String()
+        {
+        }
+    }
+}
