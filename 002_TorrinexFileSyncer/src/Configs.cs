@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 using Torrinex.AF.IO.File;
-using Torrinex.AF.IO.Directory;
+using Torrinex.AF.IO.Dir;
 
 namespace Torrinex.FileSyncer
 {
