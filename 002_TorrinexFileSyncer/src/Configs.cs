@@ -98,8 +98,8 @@ namespace Torrinex.FileSyncer
         /// <param name="cnt"></param>
         public void SetLastCnt(int cnt)
         {
-            // Writes the argument straight to the file without updating the cached _LastCnt, so
-            // LastCnt keeps the old value until GetLastCnt rereads it.
+            // Keeps the cached _LastCnt in step, so a later SaveConfig does not write the old count back.
+            _LastCnt = cnt;
             cfg.SetConfig("LastCnt", cnt);
         }
         /// <summary>
