@@ -21,7 +21,7 @@ namespace Torrinex.AF.Util.DateTime
 
             try
             {
-                resultString = dt.ToString("yyyy-MM-ddTHH:mm:ssz", DateTimeFormatInfo.InvariantInfo);
+                resultString = dt.ToString("yyyy-MM-ddTHH:mm:sszzz", DateTimeFormatInfo.InvariantInfo);
             }
             catch
             {
