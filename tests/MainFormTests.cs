@@ -74,9 +74,11 @@ namespace Torrinex.Tests
                     Assert.Empty(off.Project.ListItems);
 
                 ConfigFile.SetConfig(app.Cfg, "LoadLastProj", true);
+                ConfigFile.SetConfig(app.Cfg, "SaveLog", true);
                 using (MainForm on = Show())
                 {
                     Assert.True(on.mnuLoadLastProj.Checked);
+                    Assert.True(on.mnuSaveLog.Checked);
                     Assert.Equal("docs", on.Project.ListItems[0].ItemName);
                     Assert.Equal("home", on.txtProjName.Text);
                     Assert.EndsWith("home", on.Text);

@@ -294,7 +294,7 @@ namespace Torrinex.FileSyncer.Forms
         #endregion
 
         #region 設定
-        private void mnuSetting_CheckedChanged(object sender, EventArgs e)
+        private void mnuSetting_Click(object sender, EventArgs e)
         {
             _Configs.LoadLastProj = mnuLoadLastProj.Checked;
             _Configs.SaveLog = mnuSaveLog.Checked;
@@ -419,7 +419,7 @@ namespace Torrinex.FileSyncer.Forms
         private ToolStripMenuItem NewSetting(string name, string text)
         {
             ToolStripMenuItem item = new ToolStripMenuItem(text) { Name = name, CheckOnClick = true };
-            item.CheckedChanged += mnuSetting_CheckedChanged;
+            item.Click += mnuSetting_Click;
             return item;
         }
 
