@@ -168,11 +168,13 @@ namespace Torrinex.FileSyncer.Forms
         private void FillList(int index)
         {
             _Loading = true;
+            lstItems.BeginUpdate();
             lstItems.Items.Clear();
             foreach (ListItem li in _Loader.SyncProj.ListItems)
             {
                 lstItems.Items.Add(li.ItemName, li.IsSyncItem);
             }
+            lstItems.EndUpdate();
             _Loading = false;
             lstItems.SelectedIndex = index;
             ShowItem();
