@@ -245,6 +245,17 @@ namespace Torrinex.Tests
             Assert.Equal("Wed, 09 Jun 2021 10:18:14 GMT", rfc);
             Assert.Equal(utc, Torrinex.AF.Util.DateTime.Convert.ConvertRFC1123ToDateTime(rfc, "en-US").ToUniversalTime());
             Assert.Equal("2021/06", DateFmt.GetDateTimeString(utc, "yyyy/MM"));
+
+            System.Globalization.CultureInfo machine = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("ko-KR");
+            try
+            {
+                Assert.True((DateTime.Now - Torrinex.AF.Util.DateTime.Convert.ConvertRFC1123ToDateTime("", "en-US")).Duration() < TimeSpan.FromMinutes(1));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = machine;
+            }
         }
 
         [Fact]
@@ -261,6 +272,7 @@ namespace Torrinex.Tests
         public void Md5GivesTheKnownDigest()
         {
             Assert.Equal("900150983CD24FB0D6963F7D28E17F72", MD5.Encript("abc"));
+            Assert.Equal("52B8C54AB4EA672EE6CDFDFEF0A31DB4", MD5.Encript("한글"));
         }
 
         [Fact]
@@ -283,8 +295,9 @@ namespace Torrinex.Tests
         public void ByteCutCountsWideCharactersTwiceWithAndWithoutDots()
         {
             Assert.Equal("한글a", Fmt.GetStringByteCut("한글abc", 5, false));
-            Assert.Equal("abcdefgh..", Fmt.GetStringByteCut("abcdefghijkl", 5));
-            Assert.Equal("abcdefgh", Fmt.GetStringByteCut("abcdefgh", 5, true));
+            Assert.Equal("abc..", Fmt.GetStringByteCut("abcdefghijkl", 5));
+            Assert.Equal("한..", Fmt.GetStringByteCut("한글abc", 5, true));
+            Assert.Equal("abcde", Fmt.GetStringByteCut("abcde", 5, true));
             Assert.Equal("", Fmt.GetStringByteCut("", 5));
         }
 
@@ -294,6 +307,9 @@ namespace Torrinex.Tests
             using (Bitmap wide = new Bitmap(200, 100))
             using (System.Drawing.Image thumb = Torrinex.AF.Drawing.Image.GetThumbnail(wide, 50, 50))
                 Assert.Equal(new Size(50, 25), thumb.Size);
+            using (Bitmap wide = new Bitmap(200, 100))
+            using (System.Drawing.Image thumb = Torrinex.AF.Drawing.Image.GetThumbnail(wide, 300, 50))
+                Assert.Equal(new Size(100, 50), thumb.Size);
             using (Bitmap small = new Bitmap(20, 40))
             using (System.Drawing.Image thumb = Torrinex.AF.Drawing.Image.GetThumbnail(small, 50, 50))
                 Assert.Equal(new Size(20, 40), thumb.Size);

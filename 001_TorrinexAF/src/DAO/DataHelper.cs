@@ -55,7 +55,11 @@ namespace Torrinex.AF.DAO
 
         public void Dispose()
         {
-            if (_ConnectionObj.State == ConnectionState.Open)
+            if (_CommandObj != null)
+            {
+                _CommandObj.Dispose();
+            }
+            if (_ConnectionObj != null)
             {
                 _ConnectionObj.Close();
                 _ConnectionObj.Dispose();
@@ -194,7 +198,7 @@ namespace Torrinex.AF.DAO
                 rowCnt = GetDataSet(rowCnt, tableName);
             }
 
-            if (rowCnt != null && rowCnt.Tables[0].Rows.Count > 0)
+            if (rowCnt != null && rowCnt.Tables.Count > 0 && rowCnt.Tables[0].Rows.Count > 0)
             {
                 return rowCnt;
             }

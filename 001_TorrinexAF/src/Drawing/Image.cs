@@ -22,7 +22,8 @@ namespace Torrinex.AF.Drawing
             int dify = maxHeight;
             try
             {
-                if (bitimg.Width > bitimg.Height)
+                // Wider than the box's own shape: the width bounds the thumbnail, else the height does.
+                if (bitimg.Width * maxHeight > bitimg.Height * maxWidth)
                 {
                     if (bitimg.Width > dw)
                     {

@@ -21,12 +21,13 @@ namespace Torrinex.AF.Module
             }
             else
             {
+                WebResponse Wrp = null;
                 try
                 {
                     WebRequest Wrq = WebRequest.Create(srcPath);
-                    WebResponse Wrp = Wrq.GetResponse();
-
                     Wrq.Timeout = 1000;
+                    Wrp = Wrq.GetResponse();
+
                     StreamReader sr = new StreamReader(Wrp.GetResponseStream(), Encoding.GetEncoding(enc));
                     resultData = sr.ReadToEnd().ToString();
                     sr.Close();
@@ -34,6 +35,13 @@ namespace Torrinex.AF.Module
                 catch
                 {
                     return "";
+                }
+                finally
+                {
+                    if (Wrp != null)
+                    {
+                        Wrp.Close();
+                    }
                 }
             }
 

@@ -89,6 +89,12 @@ namespace Torrinex.AF.IO.File
         {
             string val = "";
 
+            // A file that could not be created holds no keys, so each GetConfig gives its default.
+            if (!System.IO.File.Exists(_InitFile))
+            {
+                return val;
+            }
+
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(_InitFile);
@@ -97,7 +103,7 @@ namespace Torrinex.AF.IO.File
 
             if (root != null)
             {
-                val = root.Attributes.GetNamedItem("value").Value;
+                val = ((XmlElement)root).GetAttribute("value");
             }
 
             return val;
@@ -124,7 +130,7 @@ namespace Torrinex.AF.IO.File
                 XmlNode root = xmlDoc.GetElementsByTagName(key)[0];
                 if (root != null)
                 {
-                    root.Attributes.GetNamedItem("value").Value = val;
+                    ((XmlElement)root).SetAttribute("value", val);
                 }
                 else
                 {

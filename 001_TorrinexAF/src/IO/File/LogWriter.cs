@@ -79,9 +79,7 @@ namespace Torrinex.AF.IO.File
                 }
 
                 LogWriter log = new LogWriter(fileName);
-                log.WriteLog(msg);
-
-                result = true;
+                result = log.WriteLog(msg);
             }
             catch
             {

@@ -137,11 +137,14 @@ namespace Torrinex.AF.Serialize.XItem
                 {
                     if (itms.ListItems[i].Value0 == nowKey)
                     {
-                        break;
+                        return resultItem;
                     }
 
                     resultItem = itms.ListItems[i];
                 }
+
+                // A key that is not in the list has no previous item.
+                resultItem = null;
             }
 
             return resultItem;

@@ -22,7 +22,7 @@ namespace Torrinex.AF.Util.DateTime
         {
             if (string.IsNullOrEmpty(dt))
             {
-                dt = System.DateTime.Now.ToString();
+                dt = System.DateTime.Now.ToString(new System.Globalization.CultureInfo(cultureName));
             }
 
             System.Globalization.DateTimeFormatInfo formatProvider = new System.Globalization.CultureInfo(cultureName).DateTimeFormat;

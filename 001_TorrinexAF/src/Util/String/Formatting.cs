@@ -48,6 +48,12 @@ namespace Torrinex.AF.Util.String
                 return resultData;
             }
 
+            // A string that fits is kept whole; a longer one keeps max - 2 bytes, so the ".." ends it at max.
+            if (GetStringByteCount(orgString) <= max)
+            {
+                return orgString;
+            }
+
             char[] chars = orgString.ToCharArray();
             int plusValue = 0;
 
@@ -68,7 +74,7 @@ namespace Torrinex.AF.Util.String
 
                     if (enableDot)
                     {
-                        if (plusValue <= max + 3)
+                        if (plusValue <= max - 2)
                         {
                             resultData = resultData + orgString.Substring(i, 1);
                         }

@@ -9,12 +9,7 @@ namespace Torrinex.AF.Util.Security.Cryptography
         {
             string retData = "";
 
-            byte[] data = new byte[srcData.Length];
-            char[] chars = srcData.ToCharArray();
-            for (int i = 0; i < srcData.Length; i++)
-            {
-                data[i] = (byte)chars[i];
-            }
+            byte[] data = System.Text.Encoding.UTF8.GetBytes(srcData);
 
             System.Security.Cryptography.MD5 md = new MD5CryptoServiceProvider();
             byte[] hash = md.ComputeHash(data);
