@@ -199,7 +199,7 @@ namespace Torrinex.Tests
 
                 form.txtSourcePath.Text = src;
                 form.btnRun.PerformClick();
-                Assert.Equal(2, Log(form).Count(line => line == "싱크 종료"));
+                Assert.Equal(3, Log(form).Count(line => line == "싱크 종료"));
             }
         }
 

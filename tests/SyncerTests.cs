@@ -93,6 +93,27 @@ namespace Torrinex.Tests
         }
 
         [Fact]
+        public void APairWithAMissingSourceIsReportedAndKeptWhileTheOthersRun()
+        {
+            string gone = Disk.NewDir() + "gone/", kept = Disk.NewDir(), src = Disk.NewDir(), trg = Disk.NewDir();
+            Disk.Write(kept + "keep.txt", "keep", Old);
+            Disk.Write(src + "a.txt", "a", New);
+            ListItemCollection items = Disk.Pair(gone, kept, 1);
+            items[0].DeleteAllow = true;
+            items.Add(Disk.Pair(src, trg, 1)[0]);
+            Syncer syncer = new Syncer();
+            string errors = "";
+            syncer.OnSyncerError += msg => errors += msg;
+
+            syncer.RunSync(items, false);
+
+            Assert.Contains("gone", errors);
+            Assert.True(File.Exists(kept + "keep.txt"));
+            Assert.Equal("a", File.ReadAllText(trg + "a.txt"));
+            Assert.False(syncer.IsWorking);
+        }
+
+        [Fact]
         public void TypeTwoCopiesFilesWrittenInTheDateRangeIntoNewFolders()
         {
             string src = Disk.NewDir(), trg = Disk.NewDir() + "out/";

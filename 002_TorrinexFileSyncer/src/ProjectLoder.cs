@@ -38,7 +38,8 @@ namespace Torrinex.FileSyncer
 		///プロジェクトファイルを読み込む
 		/// </summary>
 		/// <param name="filePath"></param>
-		public void LoadFromFile(string filePath)
+		/// <returns>false when no project could be read and an empty one was made</returns>
+		public bool LoadFromFile(string filePath)
 		{
 			if (!String.IsNullOrEmpty(filePath))
 			{
@@ -54,8 +55,9 @@ namespace Torrinex.FileSyncer
 				try
 				{
 					// Any parse failure or malformed file leaves an empty project rather than
-					// throwing, so callers cannot tell a bad file from an empty one.
+					// throwing, and gives false so callers can tell a bad file from an empty one.
 					_SyncProj = (SyncProject)serializer.Deserialize(reader);
+					return true;
 				}
 				catch
 				{
@@ -71,12 +73,14 @@ namespace Torrinex.FileSyncer
 				// A null or empty path also yields a fresh empty project.
 				_SyncProj = new SyncProject();
 			}
+			return false;
 		}
 		/// <summary>
 		/// テキストからプロジェクト作成する
 		/// </summary>
 		/// <param name="xn"></param>
-		public void LoadFromXML(XmlNode xn)
+		/// <returns>false when the node could not be read and an empty project was made</returns>
+		public bool LoadFromXML(XmlNode xn)
 		{
 			//XMLシリアライザを使用。
 			XmlSerializer serializer = new XmlSerializer(typeof(SyncProject));
@@ -87,8 +91,9 @@ namespace Torrinex.FileSyncer
 			try
 			{
 				// Same fallback as LoadFromFile: a node that fails to deserialize gives an empty
-				// project.
+				// project and false.
 				_SyncProj = (SyncProject)serializer.Deserialize(reader);
+				return true;
 			}
 			catch
 			{
@@ -98,6 +103,7 @@ namespace Torrinex.FileSyncer
 			{
 				reader.Close();
 			}
+			return false;
 		}
 		#endregion
 

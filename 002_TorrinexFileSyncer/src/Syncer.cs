@@ -223,30 +223,39 @@ namespace Torrinex.FileSyncer
                 // skipped like Unchecked.
                 if (li.IsSyncItem == CheckState.Checked)
                 {
-                    switch (li.SyncType)
+                    // A pair whose folders cannot be listed (a missing or unreadable folder) is reported
+                    // and its scan ends there, before its delete pass; the other pairs are still planned.
+                    try
                     {
-                        // Type 2 copies files last written inside the date range; every other
-                        // value falls through to the type 1 create, change and delete rules.
-                        case 2:
-                            DateTime teday = DateTime.Now;
-                            // The end date is taken as the current time unless the pair fixes its
-                            // own end date.
-                            if(!li.SyncEDateToday)
-                                teday = li.SyncEDate;
-                            this.sDir2(li.SourcePath, li.TargetPath,li.SyncSDate ,teday );
-                            break;
-                        case 1:
-                        default:
-                            #region 동기화 타입 -> 1
-                            // Create and change share one pass, and delete runs as a separate pass
-                            // over the target tree afterwards.
-                            if (li.CreateAllow | li.ChangeAllow)
-                                this.sDir1_CU(li.SourcePath, li.TargetPath, li.CreateAllow, li.ChangeAllow);
-                            if (li.DeleteAllow)
-                                this.sDir1_Delete(li.SourcePath, li.TargetPath, li.DeleteAllow);
-                            break;
+                        switch (li.SyncType)
+                        {
+                            // Type 2 copies files last written inside the date range; every other
+                            // value falls through to the type 1 create, change and delete rules.
+                            case 2:
+                                DateTime teday = DateTime.Now;
+                                // The end date is taken as the current time unless the pair fixes its
+                                // own end date.
+                                if(!li.SyncEDateToday)
+                                    teday = li.SyncEDate;
+                                this.sDir2(li.SourcePath, li.TargetPath,li.SyncSDate ,teday );
+                                break;
+                            case 1:
+                            default:
+                                #region 동기화 타입 -> 1
+                                // Create and change share one pass, and delete runs as a separate pass
+                                // over the target tree afterwards.
+                                if (li.CreateAllow | li.ChangeAllow)
+                                    this.sDir1_CU(li.SourcePath, li.TargetPath, li.CreateAllow, li.ChangeAllow);
+                                if (li.DeleteAllow)
+                                    this.sDir1_Delete(li.SourcePath, li.TargetPath, li.DeleteAllow);
+                                break;
 
-                            #endregion
+                                #endregion
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        this.SyncerError(ex.Message);
                     }
                 }
             }
@@ -504,6 +513,7 @@ namespace Torrinex.FileSyncer
                             // A failed item is reported and counted, and the loop goes on with the
                             // next item.
                             this.SyncerError(ex.Message);
+                            strSyncMsg = _ErrorMsg[2] + " : " + _Si.TrgPath;
                             CntSYE++;
                         }
                         break;
@@ -519,6 +529,7 @@ namespace Torrinex.FileSyncer
                         catch (Exception ex)
                         {
                             this.SyncerError(ex.Message);
+                            strSyncMsg = _ErrorMsg[1] + " : " + _Si.TrgPath;
                             CntSYE++;
                         }
                         break;
@@ -534,6 +545,7 @@ namespace Torrinex.FileSyncer
                         catch (Exception ex)
                         {
                             this.SyncerError(ex.Message);
+                            strSyncMsg = _ErrorMsg[2] + " : " + _Si.SrcPath + "\t" + _Si.TrgPath;
                             CntSYE++;
                         }
                         break;
@@ -548,13 +560,13 @@ namespace Torrinex.FileSyncer
                         catch (Exception ex)
                         {
                             this.SyncerError(ex.Message);
+                            strSyncMsg = _ErrorMsg[1] + " : " + _Si.TrgPath;
                             CntSYE++;
                         }
                         break;
                 }
 
-                // After a failure the message still holds the previous success text, or empty if
-                // none has succeeded yet.
+                // After a failure the message names the failed item with the copy or delete failure text.
                 SyncUpdate(strSyncMsg);
             }
 

@@ -91,9 +91,13 @@ namespace Torrinex.FileSyncer.Forms
         /// </summary>
         internal void OpenProject(string path)
         {
-            _Loader.LoadFromFile(path);
+            bool isLoaded = _Loader.LoadFromFile(path);
             EnsureItems();
-            _Configs.SaveConfigLastProjFileName(path);
+            //読めなかったファイルは最後のプロジェクトとして覚えない
+            if (isLoaded)
+                _Configs.SaveConfigLastProjFileName(path);
+            else
+                AddLog("Cannot read project : " + path);
             ShowProject();
         }
 
