@@ -56,13 +56,13 @@ namespace Torrinex.FileSyncer
         }
         #endregion
 
-        #region Constractor
+        #region Constructor
         public Configs()
         {
             cfg = new ConfigFile(ConfigFilePath);
             LoadConfig();
         }
-        #endregion Constractor
+        #endregion Constructor
 
         #region Methods
         /// <summary>

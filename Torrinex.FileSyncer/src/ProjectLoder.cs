@@ -22,7 +22,7 @@ namespace Torrinex.FileSyncer
 		}
 		#endregion
 
-		#region Constractor
+		#region Constructor
 		/// <summary>
 		/// 初期化
 		/// </summary>
@@ -30,7 +30,7 @@ namespace Torrinex.FileSyncer
 		{
 			_SyncProj = new SyncProject();
 		}
-		#endregion Constractor
+		#endregion Constructor
 
 		#region Methods
 		#region "ロード"

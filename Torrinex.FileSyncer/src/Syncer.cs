@@ -173,20 +173,20 @@ namespace Torrinex.FileSyncer
         /// <summary>
         /// 싱크 작업을 수행함(확인싱크)
         /// </summary>
-        /// <param name="li"></param>
+        /// <param name="lis"></param>
         /// <returns></returns>
-        public bool RunSync(Entity.ListItemCollection li, bool isRoop)
+        public bool RunSync(Entity.ListItemCollection lis, bool isLoop)
         {
             // The flag must be set before scanning, because every scan and copy loop returns early
             // as soon as it reads false.
             _IsWorking = true;
 
-            GetSyncList(li);
+            GetSyncList(lis);
             this.syncProcess();
 
-            // When isRoop is true the flag stays set so a repeating caller keeps running until
+            // When isLoop is true the flag stays set so a repeating caller keeps running until
             // StopProcess clears it.
-            if (!isRoop)
+            if (!isLoop)
                 _IsWorking = false;
             return true;
         }
@@ -232,12 +232,12 @@ namespace Torrinex.FileSyncer
                             // Type 2 copies files last written inside the date range; every other
                             // value falls through to the type 1 create, change and delete rules.
                             case 2:
-                                DateTime teday = DateTime.Now;
+                                DateTime endDate = DateTime.Now;
                                 // The end date is taken as the current time unless the pair fixes its
                                 // own end date.
                                 if(!li.SyncEDateToday)
-                                    teday = li.SyncEDate;
-                                this.sDir2(li.SourcePath, li.TargetPath,li.SyncSDate ,teday );
+                                    endDate = li.SyncEDate;
+                                this.sDir2(li.SourcePath, li.TargetPath,li.SyncSDate ,endDate );
                                 break;
                             case 1:
                             default:

@@ -188,19 +188,19 @@ namespace Torrinex.AF.DAO
             {
                 tableName = "Table";
             }
-            DataSet rowCnt = new DataSet();
+            DataSet ds = new DataSet();
             if (CommandObj != null)
             {
                 if (ConnectionObj.State != ConnectionState.Open)
                 {
                     CommandObj.Connection.Open();
                 }
-                rowCnt = GetDataSet(rowCnt, tableName);
+                ds = GetDataSet(ds, tableName);
             }
 
-            if (rowCnt != null && rowCnt.Tables.Count > 0 && rowCnt.Tables[0].Rows.Count > 0)
+            if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
             {
-                return rowCnt;
+                return ds;
             }
             else
             {

@@ -11,26 +11,26 @@ namespace Torrinex.FileSyncer.Entity
         /// <summary>
         /// 싱크 대상의 해당 파일에 대한 FilePath와 SyncType를 생성함
         /// </summary>
-        /// <param name="synctypet">삭제, 이동 등에 대한 SyncType</param>
-        /// <param name="trgPatht">싱크 타겟</param>
-        /// <param name="srcPatht">싱크 소스</param>
-        public SyncItem(ItemSyncTypes synctypet,string trgPatht, string srcPatht)
+        /// <param name="syncType">삭제, 이동 등에 대한 SyncType</param>
+        /// <param name="trgPath">싱크 타겟</param>
+        /// <param name="srcPath">싱크 소스</param>
+        public SyncItem(ItemSyncTypes syncType,string trgPath, string srcPath)
         {
-            this._SyncType = synctypet;
-            this._SrcPath = srcPatht;
-            this._TrgPath = trgPatht;
+            this._SyncType = syncType;
+            this._SrcPath = srcPath;
+            this._TrgPath = trgPath;
         }
 
         /// <summary>
         /// 싱크 대상의 해당 파일에 대한 FilePath와 SyncType를 생성함
         /// </summary>
-        /// <param name="synctypet">삭제, 이동 등에 대한 SyncType</param>
-        /// <param name="trgPatht">싱크 타겟</param>
-        public SyncItem(ItemSyncTypes synctypet, string trgPatht )
+        /// <param name="syncType">삭제, 이동 등에 대한 SyncType</param>
+        /// <param name="trgPath">싱크 타겟</param>
+        public SyncItem(ItemSyncTypes syncType, string trgPath )
         {
-            this._SyncType = synctypet;
+            this._SyncType = syncType;
             this._SrcPath = "";
-            this._TrgPath = trgPatht;
+            this._TrgPath = trgPath;
         }
         #endregion
 

@@ -45,7 +45,7 @@ namespace Torrinex.FileSyncer.Forms
         }
         #endregion
 
-        #region Constractor
+        #region Constructor
         /// <summary>
         /// 設定を読み込み、必要なら最後のプロジェクトを開く
         /// </summary>
