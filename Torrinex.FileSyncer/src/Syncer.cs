@@ -239,7 +239,7 @@ namespace Torrinex.FileSyncer
                                     endDate = li.SyncEDate;
                                 this.sDir2(li.SourcePath, li.TargetPath,li.SyncSDate ,endDate );
                                 break;
-                            case 1:
+                            case (int)SyncType.AddNDel:
                             default:
                                 #region 동기화 타입 -> 1
                                 // Create and change share one pass, and delete runs as a separate pass
@@ -324,7 +324,7 @@ namespace Torrinex.FileSyncer
                 // Inserting at the front puts the folder creation ahead of the copies queued for
                 // it, but subfolders finish first, so a deeper folder is also inserted at the
                 // front before its parent's folder creation.
-                this.checkList.Insert(0, new Torrinex.FileSyncer.Entity.SyncItem(ItemSyncTypes.DirCopy, tgPath));
+                this.checkList.Insert(0, new SyncItem(ItemSyncTypes.DirCopy, tgPath));
                 CntSEN++;    //2004.07.02 - [ SourceTargetCount ];
             }
             SearchUpdate();
@@ -349,7 +349,7 @@ namespace Torrinex.FileSyncer
             // parents before children.
             if (!Directory.Exists(tgPath))
             {
-                this.checkList.Add(new Torrinex.FileSyncer.Entity.SyncItem(ItemSyncTypes.DirCopy, tgPath));
+                this.checkList.Add(new SyncItem(ItemSyncTypes.DirCopy, tgPath));
                 CntSEN++;    //2004.07.02 - [ SourceTargetCount ];
             }
 
@@ -429,7 +429,7 @@ namespace Torrinex.FileSyncer
             // delete and its contents are not listed one by one.
             if (!Directory.Exists(srcPath))
             {
-                this.checkList.Add(new Torrinex.FileSyncer.Entity.SyncItem(ItemSyncTypes.DirDelete, tgPath));
+                this.checkList.Add(new SyncItem(ItemSyncTypes.DirDelete, tgPath));
                 CntSED++;    //2004.07.02 - [ SourceTargetCount ];
                 return true;
             }

@@ -330,7 +330,7 @@ namespace Torrinex.AF.DAO
             string tableName = "Table"; // Default 테이블명
             CommandObj.CommandType = CommandType.StoredProcedure;
             CommandObj.CommandText = procName;
-            return (DataSet)executeDataSet(tableName);
+            return executeDataSet(tableName);
         }
         #endregion
 

@@ -8,45 +8,35 @@ namespace Torrinex.AF.Drawing
     {
         public static System.Drawing.Image GetThumbnail(System.Drawing.Bitmap bitimg, int maxWidth, int maxHeight)
         {
-            System.Drawing.Size size = new System.Drawing.Size(0, 0);
-            size.Height = bitimg.Height;
-            size.Width = bitimg.Width;
-
-            int dw = maxWidth;
-            int dh = maxHeight;
-
-            int clientWidth = maxWidth;
-            int clientHeight = maxHeight;
-
-            int difx = maxWidth;
-            int dify = maxHeight;
+            int thumbWidth = maxWidth;
+            int thumbHeight = maxHeight;
             try
             {
                 // Wider than the box's own shape: the width bounds the thumbnail, else the height does.
                 if (bitimg.Width * maxHeight > bitimg.Height * maxWidth)
                 {
-                    if (bitimg.Width > dw)
+                    if (bitimg.Width > maxWidth)
                     {
-                        difx = maxWidth;
-                        dify = Convert.ToInt32((bitimg.Height * maxWidth) / bitimg.Width);
+                        thumbWidth = maxWidth;
+                        thumbHeight = bitimg.Height * maxWidth / bitimg.Width;
                     }
                     else
                     {
-                        difx = bitimg.Width;
-                        dify = bitimg.Height;
+                        thumbWidth = bitimg.Width;
+                        thumbHeight = bitimg.Height;
                     }
                 }
                 else
                 {
-                    if (bitimg.Height > dh)
+                    if (bitimg.Height > maxHeight)
                     {
-                        dify = maxHeight;
-                        difx = Convert.ToInt32((bitimg.Width * maxHeight) / bitimg.Height);
+                        thumbHeight = maxHeight;
+                        thumbWidth = bitimg.Width * maxHeight / bitimg.Height;
                     }
                     else
                     {
-                        difx = bitimg.Width;
-                        dify = bitimg.Height;
+                        thumbWidth = bitimg.Width;
+                        thumbHeight = bitimg.Height;
                     }
                 }
             }
@@ -54,10 +44,7 @@ namespace Torrinex.AF.Drawing
             {
             }
 
-            dw = difx;
-            dh = dify;
-
-            return (System.Drawing.Image)bitimg.GetThumbnailImage(dw, dh, null, new IntPtr());
+            return bitimg.GetThumbnailImage(thumbWidth, thumbHeight, null, IntPtr.Zero);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Torrinex.AF.Module
                     Wrp = Wrq.GetResponse();
 
                     StreamReader sr = new StreamReader(Wrp.GetResponseStream(), Encoding.GetEncoding(enc));
-                    resultData = sr.ReadToEnd().ToString();
+                    resultData = sr.ReadToEnd();
                     sr.Close();
                 }
                 catch

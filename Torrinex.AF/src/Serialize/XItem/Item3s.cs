@@ -193,7 +193,7 @@ namespace Torrinex.AF.Serialize.XItem
             {
                 Item3s items = new Item3s();
 
-                if (ds != null && ds.Tables[0] != null && ds.Tables[0] != null && ds.Tables[0].Rows != null)
+                if (ds != null && ds.Tables[0] != null && ds.Tables[0].Rows != null)
                 {
                     int rowsCnt = ds.Tables[0].Rows.Count;
 
