@@ -26,21 +26,21 @@ namespace Torrinex.AF.IO.File
                 {
                     if (Util.CheckAndCreate(fileName))
                     {
-                        FileStream logFile = new FileStream(fileName, FileMode.Append);
-                        StreamWriter strmlog = new StreamWriter(logFile, System.Text.Encoding.Default);
+                        FileStream configFile = new FileStream(fileName, FileMode.Append);
+                        StreamWriter strmConfig = new StreamWriter(configFile, System.Text.Encoding.Default);
 
                         try
                         {
-                            strmlog.WriteLine("<root></root>");
+                            strmConfig.WriteLine("<root></root>");
                         }
                         catch
                         {
                         }
                         finally
                         {
-                            strmlog.Flush();
-                            strmlog.Close();
-                            logFile.Close();
+                            strmConfig.Flush();
+                            strmConfig.Close();
+                            configFile.Close();
                         }
                     }
                 }
